@@ -149,13 +149,14 @@ namespace ThirdHand
                 {
                     ConfigureCommandsForm configureCommandsForm = new ConfigureCommandsForm();
 
-                    // Only OK reloads the listener, so bindings saved from the dialog take effect.
+                    // Only OK reloads the listener and listens again, so bindings saved from the dialog take effect.
                     // Cancel keeps the current grammar. This assumes the add-in connected through
                     // a startup mode, because otherwise _theListener is null.
                     if (configureCommandsForm.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
                             _theListener.Unload();
                             _theListener.Load();
+                            _theListener.Listen();
                         
                     }
 
