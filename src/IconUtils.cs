@@ -119,9 +119,9 @@ namespace ThirdHand
                     // the pixel fits the 24-bit target.
                     temp = Color.FromArgb(255, temp);
 
-                    if (temp != sourceTransparentColor)
+                    if (temp == sourceTransparentColor)
                     {
-                        refactored.SetPixel(x, y, temp);
+                        refactored.SetPixel(x, y, transparentColor);
                     }
                     else
                     {
@@ -137,7 +137,7 @@ namespace ThirdHand
                         }
                         else
                         {
-                            refactored.SetPixel(x, y, transparentColor);
+                            refactored.SetPixel(x, y, temp);
                         }
                     }
                 }
