@@ -63,15 +63,20 @@ namespace ThirdHand
 
         public void Ignore()
         {
-            // Ignore can run before Listen, when no grammar exists yet.
+            // Ignore can run before Listen, when no grammar exists yet, and again after an
+            // earlier Ignore, when the grammar is already unloaded.
             if(_grammar != null)
+            {
                 _recognizer.UnloadGrammar(_grammar);
+                _grammar = null;
+            }
         }
 
         public void Unload()
         {
-            // Unload assumes Listen has already run.
-            _recognizer.UnloadGrammar(_grammar);
+            // Unload assumes Listen has already run; Ignore may have unloaded the grammar already.
+            if(_grammar != null)
+                _recognizer.UnloadGrammar(_grammar);
             _recognizer.Dispose();
         }
 

@@ -127,6 +127,23 @@ namespace ThirdHand.Tests
         }
     }
 
+    public class ListenerTests
+    {
+        [Fact]
+        public void IgnoringTwiceStopsTheWordsAndUnloadStillWorks()
+        {
+            // No host is given, so a word heard after Ignore would throw.
+            StorageTests.Fresh();
+            ThirdHandSpeechListener listener = new ThirdHandSpeechListener(null);
+            listener.Load();
+            listener.Listen();
+            listener.Ignore();
+            listener.Ignore();
+            System.Speech.Recognition.SpeechRecognizer.Hear("build");
+            listener.Unload();
+        }
+    }
+
     public class StatusTests
     {
         [Fact]

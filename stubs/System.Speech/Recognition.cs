@@ -87,7 +87,8 @@ namespace System.Speech.Recognition
 
         public void UnloadGrammar(Grammar grammar)
         {
-            _grammars.Remove(grammar);
+            if (!_grammars.Remove(grammar))
+                throw new InvalidOperationException("The grammar is not loaded.");
         }
 
         public void Dispose()
