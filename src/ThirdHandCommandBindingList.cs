@@ -56,6 +56,10 @@ namespace ThirdHand
                     MessageBoxIcon.Error,
                     MessageBoxDefaultButton.Button1);
             }
+            finally
+            {
+                isoStoreFile.Dispose();
+            }
 
             return commands;
         }
