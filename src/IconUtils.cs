@@ -104,7 +104,7 @@ namespace ThirdHand
         {
             Bitmap source = new Bitmap(image);
             Bitmap refactored = new Bitmap(16, 16, PixelFormat.Format24bppRgb);
-            Color sourceTransparentColor = guessTransparentColor(source);
+            Color sourceTransparentColor = Color.FromArgb(255, guessTransparentColor(source));
 
             for (int x = 0; x < refactored.Width; x++)
             {
