@@ -159,6 +159,7 @@ namespace ThirdHand
                             _theListener.Listen();
                         
                     }
+                    configureCommandsForm.Dispose();
 
                     Handled = true;
                     return;
