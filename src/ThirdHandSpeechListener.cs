@@ -74,9 +74,8 @@ namespace ThirdHand
 
         public void Unload()
         {
-            // Unload assumes Listen has already run; Ignore may have unloaded the grammar already.
-            if(_grammar != null)
-                _recognizer.UnloadGrammar(_grammar);
+            // Unload assumes Listen has already run; Ignore skips a grammar it already unloaded.
+            Ignore();
             _recognizer.Dispose();
         }
 
