@@ -11,8 +11,7 @@ namespace ThirdHand
         private CommandBarPopup GetToolsMenu()
         {
             CommandBar menuBarCommandBar = ((CommandBars)_applicationObject.CommandBars)["MenuBar"];
-            CommandBarControl toolsControl = menuBarCommandBar.Controls[GetToolMenuName()];
-            return (CommandBarPopup)toolsControl;
+            return (CommandBarPopup)menuBarCommandBar.Controls[GetToolMenuName()];
         }
     }
 }

@@ -30,8 +30,7 @@ namespace ThirdHand
                 string resourceName;
                 if (cultureInfo.TwoLetterISOLanguageName == "zh")
                 {
-                    System.Globalization.CultureInfo parentCultureInfo = cultureInfo.Parent;
-                    resourceName = parentCultureInfo.Name + "Tools";
+                    resourceName = cultureInfo.Parent.Name + "Tools";
                 }
                 else
                 {

@@ -189,11 +189,9 @@ namespace ThirdHand
 
         public static void SetControlPicture(CommandBarButton button, Bitmap iconImage)
         {
-            Image icon = iconImage;
-
             // Only the prepared picture reaches the button. The mask is computed but never
             // assigned.
-            Bitmap picture = PrepareImage(icon, VS_MENUCOLOR);
+            Bitmap picture = PrepareImage(iconImage, VS_MENUCOLOR);
             Bitmap mask = PrepareMask(picture);
 
             button.Picture = CreatePictureDisp(picture);
