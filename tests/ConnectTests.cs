@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ThirdHand.Tests
 {
-    /// <summary>The add-in's jobs, through Connect as the Visual Studio stand-in loads it.</summary>
+    /// <summary>What the add-in does, through Connect as the Visual Studio stand-in loads it.</summary>
     public class ConnectTests : IDisposable
     {
         private const string ThirdHandCommand = "ThirdHand.Connect.ThirdHand";
